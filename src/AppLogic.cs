@@ -208,10 +208,23 @@ public class AppLogic : MonoBehaviour
 
     public void RessourceDropping(string number, string ressource)
     {
+        MoveResource(int.Parse(number), StringToResource(ressource), -1);
     }
 
     public void RessourceCollecting(string number, string ressource)
     {
+        MoveResource(int.Parse(number), StringToResource(ressource), 1);
+    }
+
+    // pdr / pgt : one unit between the player's inventory and the stock of the tile it stands on.
+
+    void MoveResource(int number, Resource resource, int toPlayer)
+    {
+        playerInfo player = PlayerManager.instance.playerArray[number];
+        player.inventory[resource] += toPlayer;
+        PlayerManager.instance.playerArray[number] = player;
+        Map.instance.AddResource(player.x, player.y, resource, Map.instance.mapArray[player.y][player.x].stock[resource] - toPlayer);
+        Map.instance.RemoveResource(player.x, player.y);
     }
 
     public void PlayerDeath(string number)

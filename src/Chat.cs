@@ -33,13 +33,13 @@ public class Chat : MonoBehaviour
 
     public void ServeurMessage(string message)
     {
-        GameObject newText = Instantiate(prefabMessage, aera.transform);
+        GameObject newText = Instantiate(prefabMessage, aeraServeur.transform);
         newText.GetComponent<Text>().text = message;
         newText.transform.localPosition = new Vector3(104, actualPositionServeur, 0);
         Debug.Log(newText.transform.localPosition);
-        actualPosition -= (20 + spacing);
-        Vector2 deltapositionAera = aera.GetComponent<RectTransform>().sizeDelta;
+        actualPositionServeur -= (20 + spacing);
+        Vector2 deltapositionAera = aeraServeur.GetComponent<RectTransform>().sizeDelta;
         deltapositionAera.y += 22.5f;
-        aera.GetComponent<RectTransform>().sizeDelta = deltapositionAera;
+        aeraServeur.GetComponent<RectTransform>().sizeDelta = deltapositionAera;
     }
 }

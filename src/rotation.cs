@@ -21,6 +21,7 @@ public class rotation : MonoBehaviour
 
     public void clickOff()
     {
+        CancelInvoke("rotate");
     }
 
     void rotate() {

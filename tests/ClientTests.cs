@@ -201,13 +201,35 @@ public class ClientTests : IDisposable
     }
 
     [Fact]
-    public void ChatShowsPlayerAndServerMessages()
+    public void ChatShowsPlayerAndServerMessagesInTheirAreas()
     {
         Play();
         server.Send("pbc 1 hello");
-        Typed("smg welcome", () => Host.Print().Contains("\"welcome\""));
+        server.Send("smg first");
+        Typed("smg second", () => Chat.instance.aeraServeur.transform.childCount == 2);
 
-        Assert.Contains("\"Player 1 hello\"", Host.Print());
+        Transform players = Chat.instance.aera.transform;
+        Transform messages = Chat.instance.aeraServeur.transform;
+        Assert.Equal(new string[] { "Player 1 hello" }, Texts(Chat.instance.aera));
+        Assert.Equal(-35, players.GetChild(0).localPosition.y);
+        Assert.Equal(new string[] { "first", "second" }, Texts(Chat.instance.aeraServeur));
+        Assert.Equal(new float[] { -35, -65 }, new float[] { messages.GetChild(0).localPosition.y, messages.GetChild(1).localPosition.y });
+        Assert.Equal(45, Chat.instance.aeraServeur.GetComponent<RectTransform>().sizeDelta.y);
+    }
+
+    [Fact]
+    public void DropAndPickUpMoveOneUnitBetweenPlayerAndTile()
+    {
+        Play();
+        Typed("pin 1 1 1 5 1 0 0 0 0 0", () => Player(1).inventory[Resource.FOOD] == 5);
+        GameObject food = Tile(1, 1).stockModel[Resource.FOOD];
+
+        Typed("pdr 1 0", () => Tile(1, 1).stock[Resource.FOOD] == 1);
+        Assert.Equal(4, Player(1).inventory[Resource.FOOD]);
+        Assert.True(food.activeSelf);
+        Typed("pgt 1 0", () => Tile(1, 1).stock[Resource.FOOD] == 0);
+        Assert.Equal(5, Player(1).inventory[Resource.FOOD]);
+        Assert.False(food.activeSelf);
     }
 
     [Fact]

@@ -98,6 +98,13 @@ public class ComponentTests
         Steps(4);
         Assert.Equal(15, spinner.localEulerAngles.z);
         Assert.InRange(rotating.transform.localEulerAngles.y, 44, 46);
+        rotating.clickOff();
+        float turned = rotating.transform.localEulerAngles.y;
+        Steps(4);
+        Assert.Equal(turned, rotating.transform.localEulerAngles.y);
+        rotating.clickOn();
+        Steps(1);
+        Assert.True(rotating.transform.localEulerAngles.y > turned);
         Assert.InRange(particles.transform.localEulerAngles.z, 0, 360);
         float angle = particles.transform.localEulerAngles.z;
         particles.SetActive(false);
