@@ -66,7 +66,7 @@ namespace UnityEngine
         /// An object that became active (Awake once, OnEnable) or inactive (OnDisable) in the
         /// hierarchy, with its active children.
         /// </summary>
-        internal static void Send(GameObject obj, bool active)
+        internal static void Activation(GameObject obj, bool active)
         {
             foreach (MonoBehaviour behaviour in obj.components.OfType<MonoBehaviour>().ToArray())
             {
@@ -78,14 +78,14 @@ namespace UnityEngine
             foreach (Transform child in obj.transform.children.ToArray())
             {
                 if (child.gameObject.activeSelf)
-                    Send(child.gameObject, active);
+                    Activation(child.gameObject, active);
             }
         }
 
         internal static GameObject Activate(GameObject obj)
         {
             if (building == 0 && obj.activeInHierarchy)
-                Send(obj, true);
+                Activation(obj, true);
             return obj;
         }
 

@@ -205,7 +205,7 @@ namespace UnityEngine
             bool wasActive = activeInHierarchy;
             activeSelf = value;
             if (Host.building == 0 && wasActive != activeInHierarchy)
-                Host.Send(this, value);
+                Host.Activation(this, value);
         }
 
         public T AddComponent<T>() where T : Component, new()
@@ -255,6 +255,7 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition;
+        // Nothing is drawn, so the Euler angles and the rotation are kept as each is set.
         public Vector3 localEulerAngles;
         public Quaternion rotation = new Quaternion(0, 0, 0, 1);
         public Vector3 localScale = Vector3.one;
