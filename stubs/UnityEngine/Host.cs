@@ -99,6 +99,11 @@ namespace UnityEngine
             }
         }
 
+        static GameObject[] Roots()
+        {
+            return objects.Where(obj => obj.transform.parent == null).ToArray();
+        }
+
         static bool Running(MonoBehaviour behaviour)
         {
             return behaviour.enabled && behaviour.gameObject.activeInHierarchy && behaviour.gameObject.components.Contains(behaviour);
@@ -157,14 +162,14 @@ namespace UnityEngine
         {
             scene = pendingScene;
             pendingScene = null;
-            foreach (GameObject obj in objects.Where(obj => obj.transform.parent == null).ToArray())
+            foreach (GameObject obj in Roots())
             {
                 Object.Destroy(obj);
             }
             building++;
             scenes[scene]();
             building--;
-            foreach (GameObject obj in objects.Where(obj => obj.transform.parent == null).ToArray())
+            foreach (GameObject obj in Roots())
             {
                 Activate(obj);
             }
@@ -177,7 +182,7 @@ namespace UnityEngine
         public static string Print()
         {
             StringBuilder screen = new StringBuilder();
-            foreach (GameObject obj in objects.Where(obj => obj.transform.parent == null).ToArray())
+            foreach (GameObject obj in Roots())
             {
                 Print(obj, "", screen);
             }
