@@ -32,7 +32,7 @@ public class AppLogic : MonoBehaviour
     void Start()
     {
         ip = InitScene.instance == null || InitScene.instance.ip.text.Length == 0 || InitScene.instance.ip == null ? ipDefault : InitScene.instance.ip.text;
-        port = InitScene.instance == null || InitScene.instance.port.text.Length == 0 || InitScene.instance.port == null ? portDefault : int.Parse(InitScene.instance.port.text);
+        port = InitScene.instance == null || InitScene.instance.port.text.Length == 0 || InitScene.instance.port == null || !int.TryParse(InitScene.instance.port.text, out port) ? portDefault : port;
         widthBar = loadingBar.rect.width;
         rectBar = loadingBar.rect;
     }
@@ -235,7 +235,7 @@ public class AppLogic : MonoBehaviour
 
     public void EggLaid(string egg, string number, string xString, string yString)
     {
-        Map.instance.AddEgg(int.Parse(egg), int.Parse(egg), int.Parse(xString), int.Parse(yString));
+        Map.instance.AddEgg(int.Parse(egg), int.Parse(number), int.Parse(xString), int.Parse(yString));
     }
 
     public void EggHatching(string egg)

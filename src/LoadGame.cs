@@ -14,7 +14,7 @@ public class LoadGame : MonoBehaviour
     public float maxSize;
 
     private int state = 0;
-    float time = Time.deltaTime;
+    float time = 0.0f;
     public float refresh = 5;
 
     public Text stateLoading;
@@ -29,7 +29,7 @@ public class LoadGame : MonoBehaviour
     void Start()
     {
         ip = InitScene.instance.ip.text.Length == 0 ? ipDefault : InitScene.instance.ip.text;
-        port = InitScene.instance.port.text.Length == 0 ? portDefault : int.Parse(InitScene.instance.port.text);
+        port = InitScene.instance.port.text.Length == 0 || !int.TryParse(InitScene.instance.port.text, out port) ? portDefault : port;
         maxSize = loadingBar.rectTransform.sizeDelta.x;
     }
 
@@ -73,7 +73,7 @@ public class LoadGame : MonoBehaviour
     // pnw
     public void SetNewPlayer(string number, string xString, string yString, string orientation, string level, string team)
     {
-        PlayerManager.instance.AddNewPlayer(int.Parse(number), int.Parse(xString), int.Parse(yString), Orientation.North, int.Parse(level), team);
+        PlayerManager.instance.AddNewPlayer(int.Parse(number), int.Parse(xString), int.Parse(yString), (Orientation)(int.Parse(orientation) - 1), int.Parse(level), team);
     }
 
     // Update is called once per frame
@@ -87,8 +87,12 @@ public class LoadGame : MonoBehaviour
         }
         if (state == 2)
         {
+            time += Time.deltaTime;
             if (time >= refresh)
+            {
                 NetworkManager.instance.SendCommand("mct");
+                time = 0.0f;
+            }
         }
     }
 }

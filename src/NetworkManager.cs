@@ -52,6 +52,7 @@ public class NetworkManager : MonoBehaviour
         catch (SocketException)
         {
             Debug.Log("No connection");
+            socket.Close();
             Thread.Sleep(500);
             // Each failed attempt recurses, so a long outage keeps adding stack frames on this
             // thread.
@@ -138,7 +139,7 @@ public class NetworkManager : MonoBehaviour
                 // Expulsion order.
                 break;
             case "pbc":
-                AppLogic.instance.Broadcast(tabString[1], tabString[2]);
+                AppLogic.instance.Broadcast(tabString[1], string.Join(" ", tabString, 2, tabString.Length - 2).TrimEnd());
                 // Broadcasting message.
                 break;
             case "pic":
@@ -200,7 +201,7 @@ public class NetworkManager : MonoBehaviour
                 // End of game
                 break;
             case "smg":
-                AppLogic.instance.ServerMessage(tabString[1]);
+                AppLogic.instance.ServerMessage(string.Join(" ", tabString, 1, tabString.Length - 1).TrimEnd());
                 // Message fromserve.
                 break;
             case "suc":
@@ -231,7 +232,7 @@ public class NetworkManager : MonoBehaviour
 
     /// <summary>
     /// One poll per frame: gather readable bytes, dispatch complete lines, flush queued writes,
-    /// then close on socket error.
+    /// then close when the server closes or on socket error.
     /// </summary>
     void Update()
     {
@@ -253,13 +254,18 @@ public class NetworkManager : MonoBehaviour
         if (readList.Count > 0)
         {
             byte[] bytesReceived = new byte[1024];
-            // A readable socket that returns 0 bytes means the peer closed, so nothing is appended
-            // and nothing new gets parsed.
+            // A readable socket that returns 0 bytes means the peer closed: back to the start scene.
             int nBytes = socket.Receive(bytesReceived);
 
             if (nBytes > 0)
             {
                 readBuffer += Encoding.Default.GetString(bytesReceived, 0, nBytes);
+            }
+            else
+            {
+                socket.Close();
+                SceneManager.LoadScene("InitGame");
+                return;
             }
 
             // Loops because a single receive can hold several commands; a partial last line stays
@@ -272,8 +278,8 @@ public class NetworkManager : MonoBehaviour
                 // were sent
                 string buffer = readBuffer.Substring(0, delimeterPos + 1);
                 Debug.Log("EZ : " + buffer);
-                AppLogicCommand(buffer);
                 readBuffer = readBuffer.Substring(delimeterPos + 1);
+                AppLogicCommand(buffer);
                 Debug.Log(readBuffer);
             }
         }

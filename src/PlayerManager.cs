@@ -23,14 +23,15 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     public void AddNewPlayer(int number, int x, int y, Orientation orientation, int level, string team)
     {
+        // A player announced twice is rejected before its team count or model changes.
+        if (playerArray.ContainsKey(number))
+            return;
         Team.instance.teamManager[team].GetComponentsInChildren<Text>()[1].text = (int.Parse(Team.instance.teamManager[team].GetComponentsInChildren<Text>()[1].text) + 1).ToString();
         playerInfo test = new playerInfo();
 
         test.team = team;
         test.model = Instantiate(playerModel);
         test.model.GetComponent<PlayerInventory>().number = number;
-        // Add throws when this number is already present, so a player announced twice is rejected
-        // here.
         playerArray.Add(number, test);
 
         // These setters read playerArray[number] back, so they only work after the Add above.

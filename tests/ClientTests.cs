@@ -134,6 +134,17 @@ public class ClientTests : IDisposable
     }
 
     [Fact]
+    public void ClosedConnectionReturnsToTheInitScreen()
+    {
+        Socket peer = Peer(true);
+        peer.Send(Encoding.ASCII.GetBytes("WELCOME\n"));
+        Receive(peer, "msz\n");
+        peer.Close();
+
+        Assert.True(Until(() => Host.scene == "InitGame"));
+    }
+
+    [Fact]
     public void CrlfModeAndALineSplitAcrossReceives()
     {
         Socket peer = Peer(false);
@@ -275,6 +286,11 @@ public class ClientTests : IDisposable
         Typed("pex 1", () => expulsion.isPlaying);
         Typed("pdi 2", () => !PlayerManager.instance.playerArray.ContainsKey(2));
         Assert.Single(Shown("Player(Clone)"));
+        expulsion.Stop();
+        server.Send("pex 2");
+        Thread.Sleep(50);
+        Host.Step(0.02f);
+        Typed("pex 1", () => expulsion.isPlaying);
     }
 
     [Fact]

@@ -98,6 +98,9 @@ public class ComponentTests
         Steps(4);
         Assert.Equal(15, spinner.localEulerAngles.z);
         Assert.InRange(rotating.transform.localEulerAngles.y, 44, 46);
+        rotating.clickOn();
+        Steps(4);
+        Assert.InRange(rotating.transform.localEulerAngles.y, 104, 106);
         rotating.clickOff();
         float turned = rotating.transform.localEulerAngles.y;
         Steps(4);
