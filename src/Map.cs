@@ -63,7 +63,7 @@ public class Map : MonoBehaviour
 
         newTile.stockModel = new Dictionary<Resource, GameObject>();
         newTile.stock = new Dictionary<Resource, int>();
-        newTile.tiles = Instantiate(mapTiles, new Vector3(j * 3.5f, (i == 0 && (j == 0 || j == 1)) ? 0 : 0, i * -3.5f), new Quaternion(0, 0, 0, 0), gameObject.transform.parent);
+        newTile.tiles = Instantiate(mapTiles, new Vector3(j * 3.5f, 0, i * -3.5f), new Quaternion(0, 0, 0, 0), gameObject.transform.parent);
 
         foreach (KeyValuePair<Resource,ResourceObject> entry in resourceArray)
         {
@@ -102,10 +102,10 @@ public class Map : MonoBehaviour
     public void EggHatching(int egg)
     {
         EggInfo egginfo = eggsArray[egg];
-        GameObject femboy = eggsArray[egg].model;
-        egginfo.model = Instantiate(eggHatched, femboy.transform.position, new Quaternion(0, 0, 0, 0), gameObject.transform.parent);
+        GameObject oldModel = eggsArray[egg].model;
+        egginfo.model = Instantiate(eggHatched, oldModel.transform.position, new Quaternion(0, 0, 0, 0), gameObject.transform.parent);
         eggsArray[egg] = egginfo;
-        Destroy(femboy);
+        Destroy(oldModel);
     }
 
     public void EggToPlayer(int egg)
