@@ -192,7 +192,7 @@ public class AppLogic : MonoBehaviour
     public void StartIncantation(string xString, string yString, string level, string number)
     {
         Debug.Log("NUMBER : " + number);
-        PlayerManager.instance.StarIncantation(int.Parse(number), int.Parse(xString), int.Parse(yString));
+        PlayerManager.instance.StartIncantation(int.Parse(number), int.Parse(xString), int.Parse(yString));
         Map.instance.StartIncantation(int.Parse(xString), int.Parse(yString), int.Parse(level));
     }
 

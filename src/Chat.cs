@@ -26,9 +26,9 @@ public class Chat : MonoBehaviour
         Debug.Log(newText.transform.localPosition);
         actualPosition -= (20 + spacing);
 
-        Vector2 deltapositionAera = aera.GetComponent<RectTransform>().sizeDelta;
-        deltapositionAera.y += 22.5f;
-        aera.GetComponent<RectTransform>().sizeDelta = deltapositionAera;
+        Vector2 sizeDelta = aera.GetComponent<RectTransform>().sizeDelta;
+        sizeDelta.y += 22.5f;
+        aera.GetComponent<RectTransform>().sizeDelta = sizeDelta;
     }
 
     public void ServeurMessage(string message)
@@ -38,8 +38,8 @@ public class Chat : MonoBehaviour
         newText.transform.localPosition = new Vector3(104, actualPositionServeur, 0);
         Debug.Log(newText.transform.localPosition);
         actualPositionServeur -= (20 + spacing);
-        Vector2 deltapositionAera = aeraServeur.GetComponent<RectTransform>().sizeDelta;
-        deltapositionAera.y += 22.5f;
-        aeraServeur.GetComponent<RectTransform>().sizeDelta = deltapositionAera;
+        Vector2 sizeDelta = aeraServeur.GetComponent<RectTransform>().sizeDelta;
+        sizeDelta.y += 22.5f;
+        aeraServeur.GetComponent<RectTransform>().sizeDelta = sizeDelta;
     }
 }

@@ -27,12 +27,12 @@ public class PlayerManager : MonoBehaviour
         if (playerArray.ContainsKey(number))
             return;
         Team.instance.teamManager[team].GetComponentsInChildren<Text>()[1].text = (int.Parse(Team.instance.teamManager[team].GetComponentsInChildren<Text>()[1].text) + 1).ToString();
-        playerInfo test = new playerInfo();
+        playerInfo player = new playerInfo();
 
-        test.team = team;
-        test.model = Instantiate(playerModel);
-        test.model.GetComponent<PlayerInventory>().number = number;
-        playerArray.Add(number, test);
+        player.team = team;
+        player.model = Instantiate(playerModel);
+        player.model.GetComponent<PlayerInventory>().number = number;
+        playerArray.Add(number, player);
 
         // These setters read playerArray[number] back, so they only work after the Add above.
         SetPlayerPosition(number, x, y, orientation);
@@ -116,7 +116,7 @@ public class PlayerManager : MonoBehaviour
     /// Keeps the ritual tile in the animator's x/y ints; EndIncantation finds the players by
     /// matching these values.
     /// </summary>
-    public void StarIncantation(int number, int x, int y)
+    public void StartIncantation(int number, int x, int y)
     {
         playerArray[number].model.GetComponent<Animator>().SetInteger("x", x);
         playerArray[number].model.GetComponent<Animator>().SetInteger("y", y);
@@ -124,9 +124,9 @@ public class PlayerManager : MonoBehaviour
 
     public void EndIncantation(int x, int y) {
 
-        foreach (KeyValuePair<int, playerInfo> test in playerArray)
+        foreach (KeyValuePair<int, playerInfo> entry in playerArray)
         {
-            Animator animator = test.Value.model.GetComponent<Animator>();
+            Animator animator = entry.Value.model.GetComponent<Animator>();
             if (animator.GetInteger("x") == x && animator.GetInteger("y") == y)
             {
                 // -1 means no ritual tile, so the player stops matching.

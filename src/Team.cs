@@ -28,10 +28,10 @@ public class Team : MonoBehaviour
         Debug.Log(teamMessage.transform.localPosition);
         // Each entry goes 160 units lower (150 plus spacing 10): -35, -195, -355...
         actualPosition -= 150 + spacing;
-        Vector2 test = aera.GetComponent<RectTransform>().sizeDelta;
+        Vector2 sizeDelta = aera.GetComponent<RectTransform>().sizeDelta;
         // Makes the scroll area 22.5 taller for each team.
-        test.y += 22.5f;
-        aera.GetComponent<RectTransform>().sizeDelta = test;
+        sizeDelta.y += 22.5f;
+        aera.GetComponent<RectTransform>().sizeDelta = sizeDelta;
         // Add throws when the team name is already listed.
         teamManager.Add(message, teamMessage);
     }
