@@ -132,14 +132,14 @@ public class AppLogic : MonoBehaviour
         x = int.Parse(xString);
         y = int.Parse(yString);
 
-        Map.instance.AddResource(x, y, Resource.FOOD, int.Parse(food));
-        Map.instance.AddResource(x, y, Resource.LINEMATE, int.Parse(linemate));
-        Map.instance.AddResource(x, y, Resource.DERAUMERE, int.Parse(deraumere));
-        Map.instance.AddResource(x, y, Resource.SIBUR, int.Parse(sibur));
-        Map.instance.AddResource(x, y, Resource.MENDIANE, int.Parse(mendiane));
-        Map.instance.AddResource(x, y, Resource.PHIRAS, int.Parse(phiras));
-        Map.instance.AddResource(x, y, Resource.THYSTAME, int.Parse(thystame));
-        Map.instance.RemoveResource(x, y);
+        Map.instance.SetResource(x, y, Resource.FOOD, int.Parse(food));
+        Map.instance.SetResource(x, y, Resource.LINEMATE, int.Parse(linemate));
+        Map.instance.SetResource(x, y, Resource.DERAUMERE, int.Parse(deraumere));
+        Map.instance.SetResource(x, y, Resource.SIBUR, int.Parse(sibur));
+        Map.instance.SetResource(x, y, Resource.MENDIANE, int.Parse(mendiane));
+        Map.instance.SetResource(x, y, Resource.PHIRAS, int.Parse(phiras));
+        Map.instance.SetResource(x, y, Resource.THYSTAME, int.Parse(thystame));
+        Map.instance.ShowResourceModels(x, y);
 
         if (x == this.x - 1 && y == this.y - 1 && !team)
         {
@@ -223,8 +223,8 @@ public class AppLogic : MonoBehaviour
         playerInfo player = PlayerManager.instance.playerArray[number];
         player.inventory[resource] += toPlayer;
         PlayerManager.instance.playerArray[number] = player;
-        Map.instance.AddResource(player.x, player.y, resource, Map.instance.mapArray[player.y][player.x].stock[resource] - toPlayer);
-        Map.instance.RemoveResource(player.x, player.y);
+        Map.instance.SetResource(player.x, player.y, resource, Map.instance.mapArray[player.y][player.x].stock[resource] - toPlayer);
+        Map.instance.ShowResourceModels(player.x, player.y);
     }
 
     public void PlayerDeath(string number)

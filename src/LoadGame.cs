@@ -52,13 +52,13 @@ public class LoadGame : MonoBehaviour
         x = int.Parse(xString);
         y = int.Parse(yString);
 
-        Map.instance.AddResource(x, y, Resource.FOOD, int.Parse(food));
-        Map.instance.AddResource(x, y, Resource.LINEMATE, int.Parse(linemate));
-        Map.instance.AddResource(x, y, Resource.DERAUMERE, int.Parse(deraumere));
-        Map.instance.AddResource(x, y, Resource.SIBUR, int.Parse(sibur));
-        Map.instance.AddResource(x, y, Resource.MENDIANE, int.Parse(mendiane));
-        Map.instance.AddResource(x, y, Resource.PHIRAS, int.Parse(phiras));
-        Map.instance.AddResource(x, y, Resource.THYSTAME, int.Parse(thystame));
+        Map.instance.SetResource(x, y, Resource.FOOD, int.Parse(food));
+        Map.instance.SetResource(x, y, Resource.LINEMATE, int.Parse(linemate));
+        Map.instance.SetResource(x, y, Resource.DERAUMERE, int.Parse(deraumere));
+        Map.instance.SetResource(x, y, Resource.SIBUR, int.Parse(sibur));
+        Map.instance.SetResource(x, y, Resource.MENDIANE, int.Parse(mendiane));
+        Map.instance.SetResource(x, y, Resource.PHIRAS, int.Parse(phiras));
+        Map.instance.SetResource(x, y, Resource.THYSTAME, int.Parse(thystame));
         if (x == this.x - 1 && y == this.y - 1)
         {
             NetworkManager.instance.SendCommand("tna");

@@ -83,7 +83,7 @@ public class Map : MonoBehaviour
         return newTile;
     }
 
-    public void AddResource(int x, int y, Resource ressource, int quantity)
+    public void SetResource(int x, int y, Resource ressource, int quantity)
     {
         mapArray[y][x].stock[ressource] = quantity;
     }
@@ -119,7 +119,7 @@ public class Map : MonoBehaviour
         eggsArray[egg].model.GetComponent<OnEggRemove>().OnEggDeath();
     }
 
-    public void RemoveResource(int x, int y)
+    public void ShowResourceModels(int x, int y)
     {
         foreach (KeyValuePair<Resource, GameObject> entry in mapArray[y][x].stockModel)
         {

@@ -204,7 +204,7 @@ public class ClientTests : IDisposable
     public void RefreshReplacesWhatTheClientShows()
     {
         Play(0.1f);
-        Map.instance.AddResource(0, 0, Resource.FOOD, 7);
+        Map.instance.SetResource(0, 0, Resource.FOOD, 7);
         PlayerManager.instance.SetPlayerPosition(1, 0, 0, Orientation.South);
         PlayerManager.instance.SetPlayerLevel(1, 9);
 
