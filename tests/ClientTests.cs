@@ -11,8 +11,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Client jobs of shared/DESIGN.md, through the example's scenes against the server stand-in on a
-/// free port, stepping the engine until the result shows or a few seconds pass.
+/// The client, through the example's scenes against the server stand-in on a free port,
+/// stepping the engine until the result shows or a few seconds pass.
 /// </summary>
 public class ClientTests : IDisposable
 {

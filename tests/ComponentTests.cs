@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Jobs 15 to 20 of shared/DESIGN.md and the code rules, driven by engine steps on an empty scene.
+/// The components and the code rules, driven by engine steps on an empty scene.
 /// </summary>
 public class ComponentTests
 {
