@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(MeshFilter))]
 public class ReverseNormals : MonoBehaviour {
     void Start() {
-        MeshFilter filter = GetComponent(typeof(MeshFilter)) as MeshFilter;
+        MeshFilter filter = GetComponent<MeshFilter>();
 
         if (filter != null) {
             Mesh mesh = filter.mesh;
