@@ -152,9 +152,9 @@ public class AppLogic : MonoBehaviour
      
     }
 
-    public void SetNewTeam(string teamNames)
+    public void SetNewTeam(string teamName)
     {
-        Team.instance.AddTeam(teamNames);
+        Team.instance.AddTeam(teamName);
     }
 
     // pnw

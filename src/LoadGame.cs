@@ -65,9 +65,9 @@ public class LoadGame : MonoBehaviour
         }
     }
 
-    public void SetNewTeam(string teamNames)
+    public void SetNewTeam(string teamName)
     {
-        UIGame.instance.AddTeam(teamNames);
+        UIGame.instance.AddTeam(teamName);
     }
 
     // pnw

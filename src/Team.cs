@@ -19,10 +19,10 @@ public class Team : MonoBehaviour
         instance = this;
     }
 
-    public void AddTeam(string message)
+    public void AddTeam(string teamName)
     {
         GameObject teamMessage = Instantiate(prefabMessage, aera.transform);
-        teamMessage.GetComponentsInChildren<Text>()[0].text = message;
+        teamMessage.GetComponentsInChildren<Text>()[0].text = teamName;
         teamMessage.GetComponentsInChildren<Text>()[1].text = "0";
         teamMessage.transform.localPosition = new Vector3(80, actualPosition, 0);
         Debug.Log(teamMessage.transform.localPosition);
@@ -33,6 +33,6 @@ public class Team : MonoBehaviour
         sizeDelta.y += 22.5f;
         aera.GetComponent<RectTransform>().sizeDelta = sizeDelta;
         // Add throws when the team name is already listed.
-        teamManager.Add(message, teamMessage);
+        teamManager.Add(teamName, teamMessage);
     }
 }

@@ -38,9 +38,9 @@ public class UIGame : MonoBehaviour
             new Quaternion(), gameObject.transform);
         ui.transform.GetChild(1).GetComponent<Text>().text = teamName;
         // Color is never set, so it keeps its default value.
-        Team s = new Team();
-        s.name = teamName;
-        teamList.Add(s);
+        Team team = new Team();
+        team.name = teamName;
+        teamList.Add(team);
         count.x += 1;
 
     }
